@@ -15,6 +15,7 @@ namespace Thorlabs.ThorCam
 	{
 		private const string m_appGuid = "f390e45a-70a9-40d1-b7bf-3c7b52f45c59";
 		static private Form splashScreenForm;
+		static private ManualResetEvent splashScreenShown = new ManualResetEvent(false);
 		static private ILogger logger = null;
 
 		static public string ThorCamVer { get; set; }
@@ -85,10 +86,12 @@ namespace Thorlabs.ThorCam
 					Thread splashScreenThread = new Thread(new ThreadStart(delegate()
 					{
 						splashScreenForm = new ThorCamSplashScreen(ThorCamVer);
+						splashScreenForm.Shown += delegate { splashScreenShown.Set(); };
 						Application.Run(splashScreenForm);
 					}));
 					splashScreenThread.SetApartmentState(ApartmentState.STA);
 					splashScreenThread.Start();
+					splashScreenShown.WaitOne();
 
 					Form mainForm = (Form)new MainForm(logger, ThorCamVer);
 
