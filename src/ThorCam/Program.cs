@@ -111,6 +111,9 @@ namespace Thorlabs.ThorCam
 					// Catch exception trying to log, we need to inform the user
 				}
 
+				// The splash screen is still open if the main form did not load
+				splashScreenForm?.Invoke(new Action(splashScreenForm.Close));
+
 				MessageReporter.ReportMessage(null, ex.Message, ex.ToString(), MessageType.Warning);
 			}
 			finally
