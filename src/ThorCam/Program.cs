@@ -93,7 +93,7 @@ namespace Thorlabs.ThorCam
 					splashScreenThread.Start();
 					splashScreenShown.WaitOne();
 
-					Form mainForm = (Form)new MainForm(logger, ThorCamVer);
+					Form mainForm = new MainForm(logger, ThorCamVer);
 
 					// Close the splash screen once the main form loads
 					mainForm.Load += new System.EventHandler(mainForm_Load);
